@@ -356,13 +356,13 @@ public class MLP_TicTacToe : MonoBehaviour {
         spr.color = spriteColor;
 
         image.SetActive(true);
-        // A non-AI call made on the AI's turn only gets here when aiPlayer is off; it shows the
-        // image but sets no state, and the turn still flips.
+        // A non-AI call made on the AI's turn only gets here when aiPlayer is off, and then the
+        // second player marks the cell.
         if (player1Turn) {
             cellStates[cellIndex] = 1;
             spr.sprite = player1;
             playerTurnLabel.GetComponent<Text>().text = "Pensando...";
-        } else if (isAi) {
+        } else {
             cellStates[cellIndex] = 2;
             spr.sprite = player2;
             playerTurnLabel.GetComponent<Text>().text = "Tu turno";

@@ -143,10 +143,8 @@ public class MenuManager : MonoBehaviour {
                     // The scene load is asynchronous, so the analytics event on the next line
                     // still runs in this frame.
                     StartCoroutine(ChangeScene("04 - Main"));
-                    // Reads the lowercase "email" key; PlayerPrefs keys are case sensitive and the
-                    // register screen stores "Email", so this gets the empty default unless
-                    // something else sets it.
-                    googleAnalytics.LogEvent("Acceso contenido", "Navidad", PlayerPrefs.GetString("email"), 0);
+                    // Reads the "Email" key that the register screen stores.
+                    googleAnalytics.LogEvent("Acceso contenido", "Navidad", PlayerPrefs.GetString("Email"), 0);
                 }
                 else Debug.Log("No es Diciembre aun");
                 break;
@@ -159,7 +157,7 @@ public class MenuManager : MonoBehaviour {
                     PlayerPrefs.SetString("MODE", "Normal");
                     PlayerPrefs.Save();
                     StartCoroutine(ChangeScene("04 - Main"));
-                    googleAnalytics.LogEvent("Acceso contenido", "Halloween", PlayerPrefs.GetString("email"), 0);
+                    googleAnalytics.LogEvent("Acceso contenido", "Halloween", PlayerPrefs.GetString("Email"), 0);
                 }
                 else Debug.Log("No es fecha aun");
                 break;
@@ -172,7 +170,7 @@ public class MenuManager : MonoBehaviour {
                             PlayerPrefs.SetString("MODE", "Normal");
                             PlayerPrefs.Save();
                             StartCoroutine(ChangeScene("04 - Main"));
-                            googleAnalytics.LogEvent("Acceso contenido", "LibroActividades", PlayerPrefs.GetString("email"), 0);
+                            googleAnalytics.LogEvent("Acceso contenido", "LibroActividades", PlayerPrefs.GetString("Email"), 0);
                         }
                         else Debug.Log("No es fecha aun");
                         break;
@@ -185,7 +183,7 @@ public class MenuManager : MonoBehaviour {
                     PlayerPrefs.SetString("MODE", "Normal");
                     PlayerPrefs.Save();
                     StartCoroutine(ChangeScene("04 - Main"));
-                    googleAnalytics.LogEvent("Acceso contenido", "ArtMania", PlayerPrefs.GetString("email"), 0);
+                    googleAnalytics.LogEvent("Acceso contenido", "ArtMania", PlayerPrefs.GetString("Email"), 0);
                 }
                     break;
             case "MiniHuerto":
@@ -197,7 +195,7 @@ public class MenuManager : MonoBehaviour {
                     PlayerPrefs.SetString("MODE", "Normal");
                     PlayerPrefs.Save();
                     StartCoroutine(ChangeScene("04 - Main"));
-                    googleAnalytics.LogEvent("Acceso contenido", "MiniHuerto", PlayerPrefs.GetString("email"), 0);
+                    googleAnalytics.LogEvent("Acceso contenido", "MiniHuerto", PlayerPrefs.GetString("Email"), 0);
                 }
                     break;
             case "Explorador":
@@ -211,7 +209,7 @@ public class MenuManager : MonoBehaviour {
                     // Explorador is the only theme that loads its own scene instead of "04 -
                     // Main".
                     StartCoroutine(ChangeScene("Explorador_Main"));
-                    googleAnalytics.LogEvent("Acceso contenido", "Explorador", PlayerPrefs.GetString("email"), 0);
+                    googleAnalytics.LogEvent("Acceso contenido", "Explorador", PlayerPrefs.GetString("Email"), 0);
                 }
                 break;
         }

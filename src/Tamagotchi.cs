@@ -236,9 +236,9 @@ public class Tamagotchi : MonoBehaviour, ITrackableEventHandler
 		}
 
         // Setting mesh indices as the ones we already have stored or, in case that dont exist, the random initial values.
-		visualFirstMeshIndex = PlayerPrefs.GetInt(curPlant + "mst", UnityEngine.Random.Range(0, meshes.Length-1));
+		visualFirstMeshIndex = PlayerPrefs.GetInt(curPlant + "mst", UnityEngine.Random.Range(0, meshes.Length));
 		PlayerPrefs.SetInt(curPlant + "mst", visualFirstMeshIndex);
-		visualSecondMeshIndex = PlayerPrefs.GetInt(curPlant + "mnd", UnityEngine.Random.Range(0, meshes.Length-1));
+		visualSecondMeshIndex = PlayerPrefs.GetInt(curPlant + "mnd", UnityEngine.Random.Range(0, meshes.Length));
 		PlayerPrefs.SetInt(curPlant + "mnd", visualSecondMeshIndex);
 		
 		happiness = PlayerPrefs.GetInt(curPlant + "hap", 50);

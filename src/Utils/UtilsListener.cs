@@ -24,6 +24,8 @@ namespace Utils
 		private static Ping ping;
 		private bool stopCheck;
 		public static Action<bool> onNetworkAvailability;
+		/// <summary>The address CheckNetwork pings.</summary>
+		public static string pingAddress = "8.8.8.8";
 
 		// Only used in Android
 		public static Action<string> onMailCompleted;
@@ -62,7 +64,7 @@ namespace Utils
 				UtilsListener.onNetworkAvailability(false);
 				return;
 			};
-			ping = new Ping("8.8.8.8");
+			ping = new Ping(pingAddress);
 		}
 
 		protected virtual void Update()

@@ -168,10 +168,9 @@ namespace Utils.Media
 
 		private IEnumerator FadeEffect( MediaSource _music, EEffect _effect, float _effectTime, System.Action onComplete ) {
 			var _elapsed = 0f;
-			// A fade-out starts from the current source volume, which already has maxVolume and
-			// the global volume applied, so those factors end up multiplied in twice over the
-			// fade.
-			var _from = ( _effect == EEffect.FADE_IN ) ? 0 : _music.volume;
+			// A fade-out starts from the level the track plays at; maxVolume and the global volume
+			// are multiplied in below.
+			var _from = ( _effect == EEffect.FADE_IN ) ? 0 : 1;
 			var _to = ( _effect == EEffect.FADE_IN ) ? 1 : 0;
 
 			do {				
