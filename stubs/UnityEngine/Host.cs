@@ -41,7 +41,11 @@ namespace UnityEngine
         /// <summary>Destroys every object and sets the engine back to a fresh start.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in objects.ToArray()) go.destroyed = true;
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
             objects.Clear();
             destroyQueue.Clear();
             coroutines.Clear();
