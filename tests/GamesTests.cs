@@ -67,9 +67,11 @@ public class GamesTests : EngineTest
         CatchFrenzyManager manager = Catch(new GameObject[0], new[] { Host.Prefab("Bad") });
         manager.StartGame();
         Frames(2, 1f);
-        Falling(manager)[0].gameObject.SendMessage("OnMouseDown");
+        manager.AddPoints();
+        foreach (FrenzyObject bad in Falling(manager).Take(2)) bad.gameObject.SendMessage("OnMouseDown");
         manager.AddPoints();
         manager.EndGame();
+        Assert.Equal("100", GameObject.Find("Score").GetComponent<Text>().text);
         Assert.Equal(200, PlayerPrefs.GetInt("RecordCatchFrenzy"));
         Assert.Equal("200", record.text);
         manager.StartGame();
@@ -240,10 +242,15 @@ public class GamesTests : EngineTest
 
     static void Drag(WordSearch search, int from, int to)
     {
+        Drag(search, from, search.characters[to].label.transform.position);
+    }
+
+    static void Drag(WordSearch search, int from, Vector3 to)
+    {
         Input.mousePosition = search.characters[from].label.transform.position;
         Input.mouseButtonHeld = true;
         Frames(1);
-        Input.mousePosition = search.characters[to].label.transform.position;
+        Input.mousePosition = to;
         Frames(1);
         Input.mouseButtonHeld = false;
         Frames(1);
@@ -274,12 +281,15 @@ public class GamesTests : EngineTest
     }
 
     [Fact]
-    public void WordSearchDiscardsALineReleasedOnItsStartCell()
+    public void WordSearchDiscardsALineReleasedOnItsStartCellOrOffTheGrid()
     {
         DrawLinesMouseInput draw;
         WordSearch search = Words(new wordPuzzle { size = 4, words = new List<string> { "SOL" } }, "", out draw);
         wordData sol = Get<List<wordData>>(search, "words")[0];
         Drag(search, sol.startPosition, sol.startPosition);
+        Assert.False(sol.found);
+        Assert.Equal(0, draw.transform.childCount);
+        Drag(search, sol.startPosition, new Vector3(1000, 1000, 0));
         Assert.False(sol.found);
         Assert.Equal(0, draw.transform.childCount);
     }

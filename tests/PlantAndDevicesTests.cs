@@ -82,10 +82,15 @@ public class PlantAndDevicesTests : EngineTest
         Assert.Equal(49, PlayerPrefs.GetInt("MHPlantOnewat"));
 
         Frames(130);
+        System.Func<int> emojis = () => Enumerable.Range(0, plant.transform.childCount).Count(i => plant.transform.GetChild(i).GetComponent<Emoji>() != null);
         plant.gameObject.SendMessage("OnMouseDown");
-        Assert.Equal(4, Enumerable.Range(0, plant.transform.childCount).Count(i => plant.transform.GetChild(i).GetComponent<Emoji>() != null));
+        plant.gameObject.SendMessage("OnMouseDown");
+        Assert.Equal(4, emojis());
         plant.AddWater();
-        Assert.Equal(54, plant.water);
+        plant.AddSun();
+        plant.AddFertilizer();
+        Assert.Equal(new[] { 54, 54, 54 }, new[] { plant.water, plant.sun, plant.fertilizer });
+        Assert.Equal(4, emojis());
         Frames(40);
         plant.AddFertilizerRed();
         Assert.Equal(0.05f, plant.red, 4);
