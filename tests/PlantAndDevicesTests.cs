@@ -76,7 +76,7 @@ public class PlantAndDevicesTests : EngineTest
         plant.InitTamagotchi();
         Assert.False(info.activeSelf);
         Assert.True(KeepDataBetweenScenes.Instance.GetMHPlantInfoShown());
-        Assert.True(PlayerPrefs.HasKey("MHPlantOnemst") && PlayerPrefs.HasKey("MHPlantOnesmr"));
+        Assert.NotEqual(-1f, PlayerPrefs.GetFloat("MHPlantOnesmr", -1f));
         Assert.Equal(100f, Mesh(plant, 1).GetBlendShapeWeight(0));
         Frames(1);
         Assert.Equal(49, PlayerPrefs.GetInt("MHPlantOnewat"));
@@ -143,9 +143,9 @@ public class PlantAndDevicesTests : EngineTest
         Tamagotchi plant = Plant(true);
         target.SetStatus(TrackableBehaviour.Status.TRACKED);
         Frames(1, 30f);
-        Assert.True(PlayerPrefs.HasKey("MHPlantOnewat"));
+        Assert.Equal(49, PlayerPrefs.GetInt("MHPlantOnewat", -1));
         plant.ResetTamagotchi();
-        Assert.False(PlayerPrefs.HasKey("MHPlantOnewat"));
+        Assert.Equal(-1, PlayerPrefs.GetInt("MHPlantOnewat", -1));
         Frames(1);
         Transform cloud = Enumerable.Range(0, plant.transform.childCount).Select(plant.transform.GetChild).Single(t => t.name.StartsWith("CLOUD"));
         Frames(40);

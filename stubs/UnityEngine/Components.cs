@@ -26,10 +26,7 @@ namespace UnityEngine
         }
     }
 
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public class Shader : Object { }
 
     public class Material : Object
     {
@@ -97,8 +94,6 @@ namespace UnityEngine
         public Vector3[] normals;
         public int[] triangles;
         public Vector2[] uv;
-
-        public int blendShapeCount { get { return blendShapes.Count; } }
 
         public void AddBlendShapeFrame(string shapeName, float frameWeight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents)
         {

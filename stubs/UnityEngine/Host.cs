@@ -297,7 +297,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
         }
 
-        internal static T Clone<T>(T original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion? rotation) where T : Object
+        internal static T Clone<T>(T original, Transform parent, Vector3? position, Quaternion? rotation) where T : Object
         {
             var source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null) return (T)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
@@ -316,11 +316,6 @@ namespace UnityEngine
             {
                 ct.position = position.Value;
                 ct.rotation = rotation.Value;
-            }
-            else if (worldPositionStays && parent != null)
-            {
-                ct.position = source.transform.position;
-                ct.rotation = source.transform.rotation;
             }
             if (copy.activeInHierarchy) ActivationChanged(copy, true);
             return (T)map[original];
@@ -360,7 +355,7 @@ namespace UnityEngine
         {
             for (Type t = source.GetType(); t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField)))
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)))
                         && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                         f.SetValue(target, Remap(f.GetValue(source), map));
         }

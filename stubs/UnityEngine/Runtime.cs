@@ -154,7 +154,6 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue = 0) { return Get(Data.ints, key, defaultValue); }
         public static float GetFloat(string key, float defaultValue = 0f) { return Get(Data.floats, key, defaultValue); }
         public static string GetString(string key, string defaultValue = "") { return Get(Data.strings, key, defaultValue); }
-        public static bool HasKey(string key) { return Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key); }
 
         public static void DeleteKey(string key)
         {
@@ -282,8 +281,6 @@ namespace UnityEngine
         {
             get { return reply != null && reply.IsCompletedSuccessfully && reply.Result.Status == System.Net.NetworkInformation.IPStatus.Success; }
         }
-
-        public int time { get { return isDone ? (int)reply.Result.RoundtripTime : -1; } }
     }
 
     public sealed class WWWForm
@@ -302,25 +299,17 @@ namespace UnityEngine
     public sealed class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient();
-        readonly Task<string> request;
+        readonly Task request;
 
         /// <summary>Sends a real HTTP POST of the form data, started here as the engine does.</summary>
         public WWW(string url, byte[] postData)
         {
             var content = new ByteArrayContent(postData);
             content.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue("application/x-www-form-urlencoded");
-            request = Post(url, content);
-        }
-
-        static async Task<string> Post(string url, HttpContent content)
-        {
-            using (HttpResponseMessage response = await client.PostAsync(url, content))
-                return await response.Content.ReadAsStringAsync();
+            request = client.PostAsync(url, content);
         }
 
         public bool isDone { get { return request.IsCompleted; } }
-        public string text { get { return request.IsCompletedSuccessfully ? request.Result : ""; } }
-        public string error { get { return request.IsFaulted ? request.Exception.InnerException.Message : null; } }
         public override bool keepWaiting { get { return !isDone; } }
     }
 }
