@@ -87,10 +87,10 @@ namespace UnityEngine
                 if (!b.started && b.isActiveAndEnabled)
                 {
                     b.started = true;
-                    Send(b, "Start", new object[0]);
+                    Send(b, "Start");
                 }
             foreach (MonoBehaviour b in live)
-                if (b.started && b.isActiveAndEnabled) Send(b, "Update", new object[0]);
+                if (b.started && b.isActiveAndEnabled) Send(b, "Update");
             Resume(false);
             foreach (Invocation i in invokes.ToArray())
             {
@@ -98,7 +98,7 @@ namespace UnityEngine
                 else if (time >= i.next)
                 {
                     i.next += i.rate;
-                    Send(i.owner, i.method, new object[0]);
+                    Send(i.owner, i.method);
                 }
             }
             phase = Phase.EndOfFrame;
