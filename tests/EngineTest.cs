@@ -46,6 +46,14 @@ public abstract class EngineTest
         return go;
     }
 
+    protected static GameObject MainCamera()
+    {
+        GameObject cam = Node("Main Camera");
+        cam.tag = "MainCamera";
+        cam.AddComponent<Camera>();
+        return cam;
+    }
+
     protected static T Add<T>(string name, Transform parent = null) where T : Component
     {
         return Node(name, parent).AddComponent<T>();

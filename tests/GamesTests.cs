@@ -11,10 +11,7 @@ public class GamesTests : EngineTest
 
     CatchFrenzyManager Catch(GameObject[] positives, GameObject[] negatives)
     {
-        GameObject cam = Node("Main Camera");
-        cam.tag = "MainCamera";
-        cam.AddComponent<Camera>();
-        cam.AddComponent<Screenshot>();
+        MainCamera().AddComponent<Screenshot>();
         Add<KeepDataBetweenScenes>("Data");
         GameObject go = Node("Catch");
         go.AddComponent<AudioSource>();

@@ -35,9 +35,7 @@ public class PlantAndDevicesTests : EngineTest
 
     Tamagotchi Plant(bool infoShown)
     {
-        GameObject cam = Node("Main Camera");
-        cam.tag = "MainCamera";
-        cam.AddComponent<Camera>();
+        MainCamera();
         Add<KeepDataBetweenScenes>("Data").SetMHPlantInfoShown(infoShown);
         target = Add<TrackableBehaviour>("Target");
         GameObject go = Node("Plant", target.transform);
@@ -171,9 +169,7 @@ public class PlantAndDevicesTests : EngineTest
     [InlineData(Emoji.EmojiType.Sun, 89, null)]
     public void EmojiPicksItsFaceByThresholdAndFloatsAwayAfterThreeSeconds(Emoji.EmojiType type, float value, string face)
     {
-        GameObject cam = Node("Main Camera");
-        cam.tag = "MainCamera";
-        cam.AddComponent<Camera>();
+        MainCamera();
         var faces = new System.Collections.Generic.Dictionary<string, Texture> { { "sad", sad }, { "heart", heart }, { "hungry", hungry }, { "drown", drown }, { "hot", hot } };
         Emoji emoji = Object.Instantiate(EmojiPrefab()).GetComponent<Emoji>();
         emoji.Launch(type, value);
@@ -194,9 +190,7 @@ public class PlantAndDevicesTests : EngineTest
     [Fact]
     public void NoArSwitchesOffTheVuforiaBehavioursOnTheMainCamera()
     {
-        GameObject cam = Node("Main Camera");
-        cam.tag = "MainCamera";
-        cam.AddComponent<Camera>();
+        GameObject cam = MainCamera();
         Behaviour[] vuforia = { cam.AddComponent<VuforiaBehaviour>(), cam.AddComponent<VideoBackgroundBehaviour>(), cam.AddComponent<DefaultInitializationErrorHandler>() };
         Add<NoARPlease>("NoAR");
         Frames(1);
