@@ -17,13 +17,13 @@ public class FrenzyObject : MonoBehaviour
 
     /// <summary>
     /// Running as a coroutine still fires on the press. Points change before the object is
-    /// destroyed.
+    /// destroyed; a prop from FallingPrefabs has no manager and is only destroyed.
     /// </summary>
     IEnumerator OnMouseDown()
     {
-        if(isPositive) {
+        if(isPositive && manager != null) {
             manager.AddPoints();
-        }else {
+        }else if(manager != null) {
             manager.SubtractPoints();
         }
 

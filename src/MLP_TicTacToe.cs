@@ -24,7 +24,7 @@ public class MLP_TicTacToe : MonoBehaviour {
     private RectTransform rect;
     private GameObject playerTurnLabel;
     private Text winLabel, timeLabel;
-    private bool turn, gaming, checkingCells, player1Turn = true, aiThinking;
+    private bool turn, gaming, checkingCells, player1Turn = true, aiThinking, gameOver;
     private int[] cellStates = new int[9];
     private float time;
     private System.Collections.Generic.List<int> freeCells, playerCells, aiCells;
@@ -122,23 +122,24 @@ public class MLP_TicTacToe : MonoBehaviour {
     }
 
     /// <summary>
-    /// Returns the missing diagonal cell when two of a diagonal's cells belong to the player; the
-    /// centre (4) is returned when either pair of opposite corners is held.
+    /// Returns the missing diagonal cell when two of a diagonal's cells belong to the player and it
+    /// is free, so that the other diagonal is still checked when it is taken; the centre (4) is
+    /// returned when either pair of opposite corners is held.
     /// </summary>
     int checkDiagonals(int player) {
-        if (cellStates[4] == cellStates[8] && cellStates[4] == player) {
+        if (cellStates[4] == cellStates[8] && cellStates[4] == player && cellStates[0] == 0) {
             return 0;
         }
-        if (cellStates[4] == cellStates[6] && cellStates[4] == player) {
+        if (cellStates[4] == cellStates[6] && cellStates[4] == player && cellStates[2] == 0) {
             return 2;
         }
-        if (cellStates[0] == cellStates[8] && cellStates[0] == player || cellStates[2] == cellStates[6] && cellStates[2] == player) {
+        if ((cellStates[0] == cellStates[8] && cellStates[0] == player || cellStates[2] == cellStates[6] && cellStates[2] == player) && cellStates[4] == 0) {
             return 4;
         }
-        if (cellStates[2] == cellStates[4] && cellStates[2] == player) {
+        if (cellStates[2] == cellStates[4] && cellStates[2] == player && cellStates[6] == 0) {
             return 6;
         }
-        if (cellStates[0] == cellStates[4] && cellStates[0] == player) {
+        if (cellStates[0] == cellStates[4] && cellStates[0] == player && cellStates[8] == 0) {
             return 8;
         }
         return -1;
@@ -338,8 +339,9 @@ public class MLP_TicTacToe : MonoBehaviour {
     }
 
     public void cellAction(GameObject cell, int cellIndex, bool isAi = false) {
-        // Rejects moves while a win check is running and moves on cells that are already taken.
-        if (checkingCells) {
+        // Rejects moves while a win check is running, after the game has ended and on cells that
+        // are already taken.
+        if (checkingCells || gameOver) {
             return;
         }
         if (cellStates[cellIndex] != 0) {
@@ -458,6 +460,7 @@ public class MLP_TicTacToe : MonoBehaviour {
     //Game end logic. Shows the winner on text, stores the results and starts the end game corroutine
     public void gameWon(int player) {
         gaming = false;
+        gameOver = true;
         if (player != 0) {
             if (player == 1) {
                 winLabel.text = "¡HAS GANADO!";

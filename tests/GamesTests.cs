@@ -116,6 +116,10 @@ public class GamesTests : EngineTest
         Frames(4, 1f);
         Assert.False(first);
         Assert.Equal(4, props.transform.childCount);
+        GameObject pressed = props.transform.GetChild(3).gameObject;
+        pressed.SendMessage("OnMouseDown");
+        Frames(1);
+        Assert.False(pressed);
     }
 
     Sprite cross = new Sprite(), nought = new Sprite();
@@ -167,6 +171,7 @@ public class GamesTests : EngineTest
     [Theory]
     [InlineData(new[] { 2, 2, 0, 1, 1, 0, 0, 0, 0 }, 2, "¡HAS PERDIDO!")]
     [InlineData(new[] { 1, 0, 0, 1, 2, 0, 0, 0, 0 }, 6, "")]
+    [InlineData(new[] { 2, 2, 1, 0, 1, 0, 0, 0, 1 }, 6, "")]
     public void TicTacToeOmniscientAiTakesTheWinningCellElseBlocks(int[] cells, int expected, string result)
     {
         PlayerPrefs.SetInt("MLPTTT_Level", 4);
@@ -176,6 +181,8 @@ public class GamesTests : EngineTest
         Frames(40);
         Assert.Equal(2, cells[expected]);
         Assert.Equal(result, Label("win text"));
+        // A press on a free cell after a loss counts no second loss.
+        Click(game.transform.GetChild(8));
         Assert.Equal(result == "" ? 0 : 1, PlayerPrefs.GetInt("MLPTTT_Loses"));
     }
 
