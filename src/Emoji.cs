@@ -43,12 +43,17 @@ public class Emoji : MonoBehaviour {
             const float speed = 0.15f;
             transform.Translate(Vector3.up * speed * Time.deltaTime);
             Vector3 dir = transform.position - Camera.main.transform.position;
-            // LookAt takes a world point, so this aims at the camera-to-emoji offset taken as a
-            // position, not at the camera itself.
-            transform.LookAt(dir);
+            // LookAt takes a world point, so the offset is added to the position: the emoji looks
+            // along the camera-to-emoji direction, away from the camera.
+            transform.LookAt(transform.position + dir);
             if (elapsed >= 3) Destroy(gameObject);
         }
 	}
+
+    void OnDestroy () {
+        // The material instance that Launch made belongs to this emoji alone.
+        if (face != null) Destroy(face);
+    }
 
     /// <summary>
     /// value is compared against fixed thresholds; values in a neutral band destroy the emoji so

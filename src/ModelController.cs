@@ -59,11 +59,12 @@ public class ModelController : MonoBehaviour {
     //Navidad
     public void ShowNavidad()
     {
-        // The animator bools are set before the group is activated.
+        // The group is activated before the animator bools are set, as an inactive animator
+        // ignores them.
+        _navidad.SetActive(true);
         Nanim.SetBool("Santa", true);
         Nanim.SetBool("Reno", true);
         Nanim.SetBool("Pinguino", true);
-        _navidad.SetActive(true);
     }
 
     public void HideNavidad()

@@ -52,12 +52,13 @@ public class WebCamera : MonoBehaviour
         // touched while still unset.
         if ( _initialized )
         {
-            if ( !_built )
+            if ( !_built && webcam.width > 16 )
             {
-                // The mesh is built here on the first initialized frame and not in Start, because
-                // Build reads webcam.width and webcam.height for the aspect ratio.
+                // The mesh is built here and not in Start, because Build reads webcam.width and
+                // webcam.height for the aspect ratio, and until the camera delivers its first frame
+                // the texture reports a 16x16 placeholder.
                 Build();
-                // Portrait is forced on the first frame so the camera size and matrix get set even
+                // Portrait is forced on the build frame so the camera size and matrix get set even
                 // when the device orientation is flat or unknown.
                 CheckOrientation(EOrientation.Portrait);
             } else {
@@ -150,6 +151,15 @@ public class WebCamera : MonoBehaviour
             webcam.Stop();
         }
         webcam = null;
+        // The material instance and the mesh that Build made belong to this object alone.
+        if ( _mat != null )
+        {
+            Destroy( _mat );
+        }
+        if ( _built )
+        {
+            Destroy( GetComponent<MeshFilter>().mesh );
+        }
     }
 
     private void CheckOrientation( EOrientation forced = EOrientation.None )

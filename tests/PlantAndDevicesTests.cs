@@ -169,9 +169,11 @@ public class PlantAndDevicesTests : EngineTest
     [InlineData(Emoji.EmojiType.Sun, 89, null)]
     public void EmojiPicksItsFaceByThresholdAndFloatsAwayAfterThreeSeconds(Emoji.EmojiType type, float value, string face)
     {
-        MainCamera();
+        MainCamera().transform.position = new Vector3(0, 0, -10);
         var faces = new System.Collections.Generic.Dictionary<string, Texture> { { "sad", sad }, { "heart", heart }, { "hungry", hungry }, { "drown", drown }, { "hot", hot } };
-        Emoji emoji = Object.Instantiate(EmojiPrefab()).GetComponent<Emoji>();
+        Transform plant = Node("Plant").transform;
+        plant.position = new Vector3(10, 0, 0);
+        Emoji emoji = Object.Instantiate(EmojiPrefab(), plant).GetComponent<Emoji>();
         emoji.Launch(type, value);
         Frames(1);
         if (face == null)
@@ -183,6 +185,8 @@ public class PlantAndDevicesTests : EngineTest
         float y = emoji.transform.position.y;
         Frames(2, 1f);
         Assert.True(emoji.transform.position.y > y);
+        Vector3 away = (emoji.transform.position - Camera.main.transform.position).normalized;
+        Assert.Equal(0f, (emoji.transform.rotation * new Vector3(0, 0, 1) - away).magnitude, 3);
         Frames(1, 1f);
         Assert.False(emoji);
     }
@@ -224,6 +228,14 @@ public class PlantAndDevicesTests : EngineTest
         Assert.False(feed.isPlaying);
         webcam.Play();
         Assert.True(feed.isPlaying);
+
+        var later = Add<WebCamera>("Later");
+        later._camera = webcam._camera;
+        later._autoPlay = false;
+        Frames(3);
+        later.Play();
+        Frames(1);
+        Assert.Equal(1920f / 1080f, later.GetComponent<MeshFilter>().mesh.vertices[3].x, 4);
     }
 
     [Fact]

@@ -160,14 +160,18 @@ namespace UnityEngine
         public string deviceName { get; private set; }
         public bool isPlaying { get; private set; }
 
+        readonly int requestedWidth, requestedHeight;
+
+        /// <summary>As in the engine, the size is a 16x16 placeholder until the feed plays.</summary>
         public WebCamTexture(string deviceName, int requestedWidth, int requestedHeight, int requestedFPS)
         {
             this.deviceName = deviceName;
-            width = requestedWidth;
-            height = requestedHeight;
+            this.requestedWidth = requestedWidth;
+            this.requestedHeight = requestedHeight;
+            width = height = 16;
         }
 
-        public void Play() { isPlaying = true; }
+        public void Play() { isPlaying = true; width = requestedWidth; height = requestedHeight; }
         public void Stop() { isPlaying = false; }
     }
 
@@ -201,7 +205,8 @@ namespace UnityEngine
     {
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
 
-        public void SetBool(string name, bool value) { bools[name] = value; }
+        /// <summary>As in the engine, an animator that is not active ignores the value.</summary>
+        public void SetBool(string name, bool value) { if (isActiveAndEnabled) bools[name] = value; }
         public bool GetBool(string name) { bool b; return bools.TryGetValue(name, out b) && b; }
     }
 
