@@ -75,6 +75,15 @@ public class UtilsTests : EngineTest
         Frames(40);
         Assert.True(done);
         Assert.False(music.IsPlaying("theme"));
+
+        bool faded = false;
+        music.PlayFade("theme", 0.5f, 1f, true, () => faded = true);
+        music.StopFade("theme", 1f);
+        Assert.True(faded);
+        music.Play("theme", 0.5f, true);
+        Frames(70);
+        Assert.True(music.IsPlaying("theme"));
+        Assert.Equal(0.5f, Source("theme").volume);
     }
 
     [Fact]
@@ -157,12 +166,19 @@ public class UtilsTests : EngineTest
         Assert.Equal(new[] { false, false }, results);
 
         UtilsListener.pingAddress = "no address";
-        Add<UtilsListener>("UtilsListener").pingTimeout = 1f;
+        var listener = Add<UtilsListener>("UtilsListener");
+        listener.pingTimeout = 1f;
         UtilsListener.CheckNetwork();
         Frames(30);
         Assert.Equal(2, results.Count);
         Frames(40);
         Assert.Equal(new[] { false, false, false }, results);
+
+        listener.autoRefresh = true;
+        listener.pingRefreshRate = 0.5f;
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Frames(40);
+        Assert.Equal(4, results.Count);
     }
 
     NavLayer Layer(string name, params NavLayer[] children)

@@ -106,6 +106,8 @@ namespace Utils
 			}
 			else if (this.autoRefresh && Time.time - pingRefresh > pingRefreshRate)
 			{
+				// Restarts the interval here too, as an unreachable network makes no ping.
+				pingRefresh = Time.time;
 				CheckNetwork(true);
 			}
 		}

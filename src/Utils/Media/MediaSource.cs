@@ -24,6 +24,10 @@ namespace Utils.Media
 			set { source.mute = value; }
 		}
 		public Coroutine coroutine { get; set; }
+		/// <summary>
+		/// The running fade's onComplete.
+		/// </summary>
+		public System.Action onComplete { get; set; }
 
 		public MusicHandler.EEffect currentEffect { get; set; }
 

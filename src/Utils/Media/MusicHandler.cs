@@ -137,6 +137,11 @@ namespace Utils.Media
 
 			if ( EEffect.NONE != _effect ) {
 				StartMusicCoroutine( _music, _effect, _fadeTime, onComplete );
+			} else if ( _music.coroutine != null ) {
+				// A plain play ends a running fade, so that a fade-out can't stop the new play.
+				StopCoroutine( _music.coroutine );
+				_music.coroutine = null;
+				Dispatch( _music.onComplete );
 			}
 		}
 
@@ -157,12 +162,13 @@ namespace Utils.Media
 		private void StartMusicCoroutine( MediaSource _music, EEffect _effect, float _effectTime, System.Action onComplete ) {
 			// stopping existing, this is not normal scenario
 			if ( _music.coroutine != null ) {
-				// Starting a new fade cancels the running one, and its onComplete is then never
-				// called.
+				// Starting a new fade cancels the running one, which still calls its onComplete.
 				StopCoroutine( _music.coroutine );
 				_music.coroutine = null;
+				Dispatch( _music.onComplete );
 			}
 
+			_music.onComplete = onComplete;
 			_music.coroutine = StartCoroutine( FadeEffect( _music, _effect, _effectTime, onComplete ) );
 		}
 
@@ -191,6 +197,7 @@ namespace Utils.Media
 			}
 
 			_music.currentEffect = EEffect.NONE;
+			_music.coroutine = null;
 
 			Dispatch( onComplete );
 		}
