@@ -30,6 +30,8 @@ public class DrawLinesMouseInput : MonoBehaviour
         if (Input.GetMouseButtonDown(0))
         {
             startCharacterCell = closestCharacter();
+            // The previous drag's end cell must not stand for this one's.
+            endCharacterCell = null;
             if (startCharacterCell != null)
             {
                 GameObject lineGameObject = Instantiate(line);

@@ -108,7 +108,8 @@ public class SelfieController : MonoBehaviour {
 
     void SetButtons()
     {
-        // This runs on every enable, so each enable adds one more listener to _openScroll.
+        // This runs on every enable, so the previous listener on _openScroll is removed first.
+        _openScroll.onClick.RemoveAllListeners();
         _openScroll.onClick.AddListener(() =>
         {
             ShowScroll();

@@ -138,6 +138,8 @@ namespace Utils
 				int index = parts[i].IndexOf(';');
 				if (index < 0)
 				{
+					// Not an entity: the separator is put back.
+					parts[i] = "&#x" + parts[i];
 					continue;
 				}
 				string aCode = parts[i].Substring(0, index);
@@ -148,6 +150,7 @@ namespace Utils
 				}
 				catch
 				{
+					parts[i] = "&#x" + parts[i];
 				}
 			}
 			return string.Join(string.Empty, parts);

@@ -34,7 +34,7 @@ namespace Utils.Media.Internal {
 			DateTime now = DateTime.Now;
 			// Names are built to the second, so two shots in the same second share a path and the
 			// later overwrites the earlier.
-			string finalPath = storageDirectory + ( withName ?? String.Format( "Screenshot-{0}-{1}-{2}-{3}{4}{5}.png",
+			string finalPath = storageDirectory + ( withName ?? String.Format( "Screenshot-{0}-{1}-{2}-{3:00}{4:00}{5:00}.png",
                                    now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second ) );
             
 			byte[] pngByteArray = picture.EncodeToPNG();

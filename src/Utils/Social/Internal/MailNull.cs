@@ -10,8 +10,9 @@ namespace Utils.Social.Internal
 
         public void Send(string subject, string body, string attachement)
         {
-            // Opens the default mail app with no recipient. Attachments are not sent.
-            Application.OpenURL("mailto:?" + "subject=" + subject + "&" + "body=" + body);
+            // Opens the default mail app with no recipient, the texts escaped for the URL.
+            // Attachments are not sent.
+            Application.OpenURL("mailto:?" + "subject=" + System.Uri.EscapeDataString(subject) + "&" + "body=" + System.Uri.EscapeDataString(body));
         }
 
         public void Send(string subject, string body, Texture2D attachement)
