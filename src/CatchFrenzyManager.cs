@@ -256,7 +256,7 @@ public class CatchFrenzyManager : MonoBehaviour
         int idx = Random.Range(0, objects.Length);
         // Random.Range with int arguments excludes the max, so x is always -2, -1, 0 or 1; spawns
         // land on whole-unit columns, never at x = 2.
-        GameObject g = Instantiate(objects[idx], new Vector3(Random.Range(-2, 2), Random.Range(5f, 8f), -2), Quaternion.identity, gameObject.transform) as GameObject;
+        GameObject g = Instantiate(objects[idx], new Vector3(Random.Range(-2, 2), Random.Range(5f, 8f), -2), Quaternion.identity, gameObject.transform);
         g.transform.localScale = new Vector3(2, 2, 2);
         g.tag = "prop";
         g.AddComponent<FrenzyObject>();

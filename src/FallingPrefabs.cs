@@ -20,7 +20,7 @@ public class FallingPrefabs : MonoBehaviour {
     IEnumerator SpawnObject()
     {
         int idx = Random.Range(0, positiveObjects.Length);
-        GameObject g = (GameObject)Instantiate(positiveObjects[idx], new Vector3(Random.Range(-0.5f,0.5f), Random.Range(-0.5f, 0.5f),4.0f), Quaternion.identity, gameObject.transform);
+        GameObject g = Instantiate(positiveObjects[idx], new Vector3(Random.Range(-0.5f,0.5f), Random.Range(-0.5f, 0.5f),4.0f), Quaternion.identity, gameObject.transform);
         // Layer 5 is Unity's built-in UI layer.
         g.layer = 5;
         g.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);

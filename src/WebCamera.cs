@@ -111,7 +111,7 @@ public class WebCamera : MonoBehaviour
             // the requested camera fps.
             Application.targetFrameRate = 30;
 
-            webcam = new WebCamTexture(desiredCameraName, Screen.width, Screen.height, (int)Application.targetFrameRate );
+            webcam = new WebCamTexture(desiredCameraName, Screen.width, Screen.height, Application.targetFrameRate );
             _mat = GetComponent< Renderer>().material;
             _mat.mainTexture = webcam;
 

@@ -19,12 +19,12 @@ namespace Utils
 		public static bool GetActive(Behaviour mb)
 		{
 			// The bool conversion is Unity's, and is false for null and for destroyed objects.
-			return (bool)mb && mb.enabled && mb.gameObject.activeInHierarchy;
+			return mb && mb.enabled && mb.gameObject.activeInHierarchy;
 		}
 
 		public static bool GetActive(GameObject mb)
 		{
-			return (bool)mb && mb.activeInHierarchy;
+			return mb && mb.activeInHierarchy;
 		}
 
 		public static void AddChild(GameObject _parent, GameObject _child, bool reset = true)
