@@ -334,7 +334,7 @@ public class Tamagotchi : MonoBehaviour, ITrackableEventHandler
 		{
 			OnTrackingFound();
 		}
-        else if (previousStatus == TrackableBehaviour.Status.TRACKED && (int)newStatus == -1)
+        else if (previousStatus == TrackableBehaviour.Status.TRACKED && newStatus == TrackableBehaviour.Status.NOT_FOUND)
 		{
 			OnTrackingLost();
 		}
