@@ -178,56 +178,56 @@ public class MLP_TicTacToe : MonoBehaviour {
                 }
             }
 
-            int mode = -1;
+            int move = -1;
             // The diagonals are checked again on each pass; the loop stops at the first line whose
             // missing cell is free.
             for (int i = 0; i < 3; i++) {
-                mode = checkDiagonals(2);
-                if (mode != -1 && freeCells.Contains(mode)) {
+                move = checkDiagonals(2);
+                if (move != -1 && freeCells.Contains(move)) {
                     break;
                 }
-                mode = checkRow(2, i);
-                if (mode != -1 && freeCells.Contains(mode)) {
+                move = checkRow(2, i);
+                if (move != -1 && freeCells.Contains(move)) {
                     break;
                 }
-                mode = checkColumn(2, i);
-                if (mode != -1 && freeCells.Contains(mode)) {
+                move = checkColumn(2, i);
+                if (move != -1 && freeCells.Contains(move)) {
                     break;
                 }
             }
 
-            if (mode != -1 && freeCells.Contains(mode)) {
+            if (move != -1 && freeCells.Contains(move)) {
                 Debug.Log("WINNING MOVE!!");
-                Debug.Log("cells[" + mode + "]: " + cells[mode].name);
+                Debug.Log("cells[" + move + "]: " + cells[move].name);
                 Debug.Log("CellAction");
 
                 // Chance of ignoring the found move: random always, beginner 85%, amateur 50%, pro
                 // 25%, omniscient never.
                 switch (level) {
                     case AiLevel.random:
-                        mode = -1;
+                        move = -1;
                         break;
                     case AiLevel.beginner:
                         if (Random.value <= 0.85f) {
-                            mode = -1;
+                            move = -1;
                         }
                         break;
                     case AiLevel.amateur:
                         if (Random.value <= 0.5f) {
-                            mode = -1;
+                            move = -1;
                         }
                         break;
                     case AiLevel.pro:
                         if (Random.value <= 0.25f) {
-                            mode = -1;
+                            move = -1;
                         }
                         break;
                     case AiLevel.omniscient:
                         break;
                 }
 
-                if (mode != -1) {
-                    cellAction(cells[mode], mode, true);
+                if (move != -1) {
+                    cellAction(cells[move], move, true);
                     // Cleared on every path so that Update can start the next AI turn.
                     aiThinking = false;
                     return;
@@ -236,55 +236,55 @@ public class MLP_TicTacToe : MonoBehaviour {
                 }
             }
 
-            if (mode == -1) {
+            if (move == -1) {
                 for (int i = 0; i < 3; i++) {
-                    mode = checkDiagonals(1);
-                    if (mode != -1 && freeCells.Contains(mode)) {
+                    move = checkDiagonals(1);
+                    if (move != -1 && freeCells.Contains(move)) {
                         break;
                     }
-                    mode = checkRow(1, i);
-                    if (mode != -1 && freeCells.Contains(mode)) {
+                    move = checkRow(1, i);
+                    if (move != -1 && freeCells.Contains(move)) {
                         break;
                     }
-                    mode = checkColumn(1, i);
-                    if (mode != -1 && freeCells.Contains(mode)) {
+                    move = checkColumn(1, i);
+                    if (move != -1 && freeCells.Contains(move)) {
                         break;
                     }
                 }
 
 
-                if (mode != -1 && freeCells.Contains(mode)) {
+                if (move != -1 && freeCells.Contains(move)) {
                     Debug.Log("PLAYER THREAT!");
-                    Debug.Log("cells[" + mode + "]: " + cells[mode].name);
+                    Debug.Log("cells[" + move + "]: " + cells[move].name);
                     Debug.Log("freeCells");
                     Debug.Log(freeCells);
                     Debug.Log("CellAction");
 
                     switch (level) {
                         case AiLevel.random:
-                            mode = -1;
+                            move = -1;
                             break;
                         case AiLevel.beginner:
                             if (Random.value <= 0.85f) {
-                                mode = -1;
+                                move = -1;
                             }
                             break;
                         case AiLevel.amateur:
                             if (Random.value <= 0.5f) {
-                                mode = -1;
+                                move = -1;
                             }
                             break;
                         case AiLevel.pro:
                             if (Random.value <= 0.25f) {
-                                mode = -1;
+                                move = -1;
                             }
                             break;
                         case AiLevel.omniscient:
                             break;
                     }
 
-                    if (mode != -1) {
-                        cellAction(cells[mode], mode, true);
+                    if (move != -1) {
+                        cellAction(cells[move], move, true);
                         aiThinking = false;
                         return;
                     } else {
