@@ -4,12 +4,12 @@ public class ModelController : MonoBehaviour {
 
     public GameObject _navidad, _halloween, _actividades, _artmania, _minihuerto, _explorador;
 
-    private Animator Nanim;
+    private Animator navidadAnimator;
     
 	void Awake () {
 
         // Must be set before HideAll, because HideNavidad writes to this animator.
-        Nanim = _navidad.transform.GetChild(0).GetComponent<Animator>();
+        navidadAnimator = _navidad.transform.GetChild(0).GetComponent<Animator>();
 
         string theme = PlayerPrefs.GetString("Tema");
         // Hiding everything first leaves at most one theme group active. A theme not listed below
@@ -62,16 +62,16 @@ public class ModelController : MonoBehaviour {
         // The group is activated before the animator bools are set, as an inactive animator
         // ignores them.
         _navidad.SetActive(true);
-        Nanim.SetBool("Santa", true);
-        Nanim.SetBool("Reno", true);
-        Nanim.SetBool("Pinguino", true);
+        navidadAnimator.SetBool("Santa", true);
+        navidadAnimator.SetBool("Reno", true);
+        navidadAnimator.SetBool("Pinguino", true);
     }
 
     public void HideNavidad()
     {
-        Nanim.SetBool("Santa", false);
-        Nanim.SetBool("Reno", false);
-        Nanim.SetBool("Pinguino", false);
+        navidadAnimator.SetBool("Santa", false);
+        navidadAnimator.SetBool("Reno", false);
+        navidadAnimator.SetBool("Pinguino", false);
         _navidad.SetActive(false);
     }
 
