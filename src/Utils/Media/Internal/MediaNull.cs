@@ -16,7 +16,7 @@ namespace Utils.Media.Internal
 			Debug.Log( "Opening Audio" );
 		}
 
-		public void SaveToGallery( Texture2D picture, string withNane= ""  ) {
+		public void SaveToGallery( Texture2D picture, string withName= ""  ) {
 			Debug.Log( "Saved To Gallery" );
 		}
 	}
