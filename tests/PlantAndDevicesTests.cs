@@ -236,6 +236,12 @@ public class PlantAndDevicesTests : EngineTest
         later.Play();
         Frames(1);
         Assert.Equal(1920f / 1080f, later.GetComponent<MeshFilter>().mesh.vertices[3].x, 4);
+
+        var quad = webcam.GetComponent<MeshFilter>().mesh;
+        Object.Destroy(webcam.gameObject);
+        Frames(1);
+        Assert.False(feed.isPlaying);
+        Assert.False(quad);
     }
 
     [Fact]

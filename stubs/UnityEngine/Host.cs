@@ -202,7 +202,8 @@ namespace UnityEngine
                 if (o is GameObject go) DestroyNow(go);
                 else if (o is Component c && !c.destroyed)
                 {
-                    DestroyComponent(c);
+                    SendOnDestroy(c);
+                    c.destroyed = true;
                     c.go.components.Remove(c);
                 }
                 else o.destroyed = true;
@@ -213,13 +214,16 @@ namespace UnityEngine
         {
             if (go.destroyed) return;
             foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.go);
-            foreach (Component c in go.components.ToArray()) DestroyComponent(c);
+            // Each behaviour gets its OnDestroy while the object's other components can still be
+            // reached; only then do they all go.
+            foreach (Component c in go.components.ToArray()) SendOnDestroy(c);
+            foreach (Component c in go.components) c.destroyed = true;
             go.destroyed = true;
             if (go.transform.parentT != null) go.transform.parentT.children.Remove(go.transform);
             objects.Remove(go);
         }
 
-        static void DestroyComponent(Component c)
+        static void SendOnDestroy(Component c)
         {
             var b = c as Behaviour;
             if (b != null && b.awoken)
@@ -227,7 +231,6 @@ namespace UnityEngine
                 if (b.isActiveAndEnabled) Send(b, "OnDisable");
                 Send(b, "OnDestroy");
             }
-            c.destroyed = true;
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
